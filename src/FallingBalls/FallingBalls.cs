@@ -3,9 +3,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Input.Touch;
 using System.IO.IsolatedStorage;
 using System.IO;
@@ -190,8 +188,8 @@ namespace FallingBalls
                                 model.Difficulty = Skill.EASY;
                                 break;
                         }
-                        storageFileStream.Close();
                     }
+                    storageFileStream.Close();
                 }
             }
         }
