@@ -9,6 +9,7 @@ using Microsoft.Devices.Sensors;
 using Microsoft.Phone.Marketplace;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input.Touch;
 using Xunit;
 
@@ -35,6 +36,10 @@ namespace FallingBalls.Tests
                 FallingBalls game = OnGame.Start();
                 Assert.IsType<SplashState>(game.Manager.CurrentState);
                 Assert.Equal(new Rectangle(0, 0, 800, 480), OnGame.Field<Model>(game, "model").Bounds);
+                game.Manager.Draw(OnGame.Frame, OnGame.Field<SpriteBatch>(game, "spriteBatch"));
+                Color[] corner = new Color[1];
+                game.GraphicsDevice.GetBackBufferData(new Rectangle(0, 0, 1, 1), corner, 0, 1);
+                Assert.Equal(new Color(0x3a, 0x6e, 0xa5), corner[0]);
             });
         }
 
