@@ -35,6 +35,10 @@ namespace Microsoft.Devices.Sensors
             timer = new Timer(onTimer, null, 0, 20);
         }
 
+        public void Stop() {
+            timer.Dispose();
+        }
+
         private void onTimer(object info) {
             KeyboardState keys = Keyboard.GetState();
             double y = (keys.IsKeyDown(Keys.Left) ? 0.5 : 0.0) - (keys.IsKeyDown(Keys.Right) ? 0.5 : 0.0);

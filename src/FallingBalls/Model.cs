@@ -100,58 +100,62 @@ namespace FallingBalls
 
             PlayBounce = false;
             PlayScream = false;
-            // Runs backwards so a ball can be removed inside the loop without skipping the next
-            // one.
-            for (int i = Balls.Count - 1; i >= 0; i--) {
+            // The spawn timer adds balls from its own thread, so the list is locked while it is
+            // walked.
+            lock (Balls) {
+                // Runs backwards so a ball can be removed inside the loop without skipping the next
+                // one.
+                for (int i = Balls.Count - 1; i >= 0; i--) {
 
-                BallModel ball = Balls.ElementAt(i);
-                ball.Velocity += gravity * seconds;
-                ball.Position += ball.Velocity * seconds;
+                    BallModel ball = Balls.ElementAt(i);
+                    ball.Velocity += gravity * seconds;
+                    ball.Position += ball.Velocity * seconds;
 
-                if (ballOffScreen(ball)) {
-                    Balls.Remove(ball);
-                    if (Stickman.Alive) {
-                        // Only balls that leave while the stickman lives score, and the high score
-                        // for the current difficulty rises with the score.
-                        Score += 1;
-                        switch (difficulty) {
-                            case Skill.EASY:
-                                HighScoreEasy = Math.Max(Score, HighScoreEasy);
-                                break;
-                            case Skill.MEDIUM:
-                                HighScoreMedium = Math.Max(Score, HighScoreMedium);
-                                break;
-                            case Skill.HARD:
-                                HighScoreHard = Math.Max(Score, HighScoreHard);
-                                break;
+                    if (ballOffScreen(ball)) {
+                        Balls.Remove(ball);
+                        if (Stickman.Alive) {
+                            // Only balls that leave while the stickman lives score, and the high score
+                            // for the current difficulty rises with the score.
+                            Score += 1;
+                            switch (difficulty) {
+                                case Skill.EASY:
+                                    HighScoreEasy = Math.Max(Score, HighScoreEasy);
+                                    break;
+                                case Skill.MEDIUM:
+                                    HighScoreMedium = Math.Max(Score, HighScoreMedium);
+                                    break;
+                                case Skill.HARD:
+                                    HighScoreHard = Math.Max(Score, HighScoreHard);
+                                    break;
+                            }
+                        }                    
+                    } else {
+                        // The ball is put back on the floor and keeps 90% of its vertical speed, so
+                        // bounces slowly die away.
+                        if (ball.Position.Y + ball.Radius > Bounds.Bottom) {
+                            ball.Position = new Vector2(ball.Position.X, Bounds.Bottom - ball.Radius);
+                            ball.Velocity = new Vector2(ball.Velocity.X, ball.Velocity.Y * -0.9f);
+                            PlayBounce = true;
                         }
-                    }                    
-                } else {
-                    // The ball is put back on the floor and keeps 90% of its vertical speed, so
-                    // bounces slowly die away.
-                    if (ball.Position.Y + ball.Radius > Bounds.Bottom) {
-                        ball.Position = new Vector2(ball.Position.X, Bounds.Bottom - ball.Radius);
-                        ball.Velocity = new Vector2(ball.Velocity.X, ball.Velocity.Y * -0.9f);
-                        PlayBounce = true;
                     }
+
+
+                    float distanceToStickman =
+                        Vector2.Distance(ball.Position, Stickman.Position);
+                    // A hit means the stickman's point lies inside the ball's radius.
+                    if (Stickman.Alive && distanceToStickman < ball.Radius) {
+                        Stickman.Alive = false;
+                        PlayScream = true;
+                    }
+
+                    // The game ends only once every ball has left after the death, and the timer is
+                    // stopped so no more spawn.
+                    if (Balls.Count == 0 && !Stickman.Alive) {
+                        timer.Change(Timeout.Infinite, Timeout.Infinite);
+                        GameOver = true;
+                    }
+
                 }
-
-
-                float distanceToStickman =
-                    Vector2.Distance(ball.Position, Stickman.Position);
-                // A hit means the stickman's point lies inside the ball's radius.
-                if (Stickman.Alive && distanceToStickman < ball.Radius) {
-                    Stickman.Alive = false;
-                    PlayScream = true;
-                }
-
-                // The game ends only once every ball has left after the death, and the timer is
-                // stopped so no more spawn.
-                if (Balls.Count == 0 && !Stickman.Alive) {
-                    timer.Change(Timeout.Infinite, Timeout.Infinite);
-                    GameOver = true;
-                }
-
             }
 
             if (Stickman.State != StickmanState.DEAD) {
@@ -197,15 +201,17 @@ namespace FallingBalls
         }
 
         /// <summary>
-        /// Runs on a timer thread, not the game thread; each spawn first shortens the next
-        /// interval.
+        /// Runs on a timer thread, not the game thread, so it holds the balls' lock; each spawn
+        /// first shortens the next interval.
         /// </summary>
         void onTimer(object info) {
-            if (Stickman.Alive && !Paused) {
-                renewTime -= reductionTime;
-                renewTime = Math.Max(minTime, renewTime);
-                timer.Change(renewTime, renewTime);
-                AddBall();
+            lock (Balls) {
+                if (Stickman.Alive && !Paused) {
+                    renewTime -= reductionTime;
+                    renewTime = Math.Max(minTime, renewTime);
+                    timer.Change(renewTime, renewTime);
+                    AddBall();
+                }
             }
         }
 

@@ -146,6 +146,25 @@ namespace FallingBalls.Tests
         }
 
         [Fact]
+        public void BallsSpawnedOnTheTimerThreadWhileTheRoundIsDrawnAreAllKept() {
+            OnGame.Run(game => {
+                Model model = OnGame.NewModel(game);
+                GameState play = new GameState(game, model);
+                SpriteBatch batch = new SpriteBatch(game.GraphicsDevice);
+                MethodInfo onTimer = typeof(Model).GetMethod("onTimer", BindingFlags.NonPublic | BindingFlags.Instance);
+                Thread timer = new Thread(() => {
+                    for (int spawn = 0; spawn < 1000; spawn++) {
+                        onTimer.Invoke(model, new object[] { null });
+                        Thread.Sleep(1);
+                    }
+                });
+                timer.Start();
+                while (timer.IsAlive) play.Draw(OnGame.Frame, batch);
+                Assert.InRange(model.Balls.Count, 1000, 1010);
+            });
+        }
+
+        [Fact]
         public void TiltSteersTheStickmanThroughTheDeadZoneAndDirectionRule() {
             OnGame.Run(game => {
                 Model model = OnGame.NewModel(game);

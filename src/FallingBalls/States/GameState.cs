@@ -96,9 +96,11 @@ namespace FallingBalls.States
             playSounds();
 
             // The model is reset before the menu state takes over, so the next game starts with
-            // score zero and a living stickman.
+            // score zero and a living stickman; this round's tilt sensor stops, as the next round
+            // starts its own.
             if (model.GameOver) {
                 model.Reset();
+                accelSensor.Stop();
                 Manager.ChangeState(new MainMenuState(game, model));
             }
             base.Update(gameTime);
@@ -160,11 +162,14 @@ namespace FallingBalls.States
         }
 
         protected void drawBalls(SpriteBatch spriteBatch) {
-            foreach (BallModel ball in model.Balls) {
-                // Setting the frame then drawing at the ball position reuses one sprite for every
-                // ball.
-                ballSprite.FrameNum = ball.Size;
-                ballSprite.Draw(spriteBatch, ball.Position);
+            // The model's spawn timer adds balls from its own thread under this lock.
+            lock (model.Balls) {
+                foreach (BallModel ball in model.Balls) {
+                    // Setting the frame then drawing at the ball position reuses one sprite for every
+                    // ball.
+                    ballSprite.FrameNum = ball.Size;
+                    ballSprite.Draw(spriteBatch, ball.Position);
+                }
             }
         }
 
