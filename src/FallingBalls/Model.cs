@@ -159,12 +159,11 @@ namespace FallingBalls
             }
 
             if (Stickman.State != StickmanState.DEAD) {
-                // Although named for Y, this is the new X, clamped to the range from 100 to 50
-                // pixels short of the right edge.
-                float yNow = Stickman.Position.X + Stickman.Speed;
-                yNow = Math.Max(100, yNow);
-                yNow = Math.Min(Bounds.Right - 50, yNow);
-                Stickman.Position = new Vector2(yNow, Stickman.Position.Y);
+                // The new X, clamped to the range from 100 to 50 pixels short of the right edge.
+                float xNow = Stickman.Position.X + Stickman.Speed;
+                xNow = Math.Max(100, xNow);
+                xNow = Math.Min(Bounds.Right - 50, xNow);
+                Stickman.Position = new Vector2(xNow, Stickman.Position.Y);
             }
         }
 
