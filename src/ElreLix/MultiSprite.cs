@@ -71,12 +71,12 @@ namespace ElreLix
 
                 if (FlipX) {
                     spriteBatch.Draw(texture, position, 
-                        new Rectangle?(frame), color, 0.0f, 
+                        frame, color, 0.0f, 
                         new Vector2(frame.Width / 2, frame.Height / 2), 
                         1.0f, SpriteEffects.FlipHorizontally, 0.0f);
                 } else {
                     spriteBatch.Draw(texture, position, 
-                        new Rectangle?(frame), color, 0.0f,
+                        frame, color, 0.0f,
                         new Vector2(frame.Width / 2, frame.Height / 2), 
                         1.0f, SpriteEffects.None, 0.0f);
                 }

@@ -124,7 +124,7 @@ namespace FallingBalls.States
                     if (accelReading.Y > -0.1 && accelReading.Y < 0.1) {
                         model.Stickman.Speed = 0.0f;
                     } else {
-                        model.Stickman.Speed = (float)-accelReading.Y * 20;
+                        model.Stickman.Speed = -accelReading.Y * 20;
                     }
                 }
                 // A positive X reading reverses the direction, so steering stays the same
