@@ -14,7 +14,7 @@ namespace FallingBalls
     {
         private const float MAX_SPEED = 10.0f;
         private const float MIN_SPEED = 2.0f;
-        private const int NUM_BALL_SIZES = 17;
+        public const int NUM_BALL_SIZES = 17;
         private Random random;
 
         private Timer timer;

@@ -46,7 +46,7 @@ namespace FallingBalls.States
 
             // Seventeen frames, matching the number of ball sizes the model picks from, so
             // ball.Size is used directly as the frame index.
-            ballSprite.AddFrames(200, 200, 4, 5, 17);
+            ballSprite.AddFrames(200, 200, 4, 5, Model.NUM_BALL_SIZES);
 
             stickRun = new AnimatedSprite(
                 game.Content.Load<Texture2D>("stickman"));
