@@ -112,8 +112,7 @@ namespace FallingBalls
         /// </summary>
         protected override void OnExiting(Object sender, EventArgs args) {
             IsolatedStorageFile storageFile = IsolatedStorageFile.GetUserStoreForApplication();
-            IsolatedStorageFileStream storageFileStream = null;
-            storageFileStream = storageFile.OpenFile(SETTINGS_FILE, FileMode.Create);
+            IsolatedStorageFileStream storageFileStream = storageFile.OpenFile(SETTINGS_FILE, FileMode.Create);
             if (storageFileStream != null) {
                 storageFileStream.Write(BitConverter.GetBytes(model.HighScoreEasy), 0, 4);
                 storageFileStream.Write(BitConverter.GetBytes(model.HighScoreMedium), 0, 4);
