@@ -81,7 +81,7 @@ namespace FallingBalls.States
                 // could not start the accelerometer; handle the exception
                 accelActive = false;
             } catch (UnauthorizedAccessException) {
-                // must declare ID_CAP_SENSORS in the WMAppMainifest.xml file
+                // must declare ID_CAP_SENSORS in the WMAppManifest.xml file
                 accelActive = false;
             }
             // Starts the spawn timer; this must happen after the sensor setup so balls do not
